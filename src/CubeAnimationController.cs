@@ -16,5 +16,6 @@ public class CubeAnimationController : MonoBehaviour {
 	}
 	
 	public void EndMorph() {
+		_parentController.EndMorph();
 	}
 }

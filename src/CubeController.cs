@@ -305,15 +305,14 @@ public class CubeController : MonoBehaviour {
 	
 	void DelayedTriggerExit(Collider other) {
 		
-		// Checked before subtracting, so the countdown is interrupted only when the cube was
-		// already below 5.
-		if (numInSpace < 5 && playerNumber == 1) {
-			mainController.InterruptCountdown();
-		}
-		
 		// All queued exits are subtracted at once: at 4 with two exits pending, the result is 2.
 		numInSpace -= _desyncAmount;
 		numInSpace = Mathf.Clamp(numInSpace, 1, 5);
+		
+		// Checked after subtracting, so a countdown running at 5 is interrupted when a link drops.
+		if (numInSpace < 5 && playerNumber == 1) {
+			mainController.InterruptCountdown();
+		}
 		
 		TransformCube(numInSpace);
 		
@@ -485,6 +484,7 @@ public class CubeController : MonoBehaviour {
 			cubeModel.TransformModel(NumInSpace);
 		}
 		
+		MoveCamera();
 	}
 	
 	void SyncWithOther(GameObject other) {
