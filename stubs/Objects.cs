@@ -146,12 +146,11 @@ namespace UnityEngine {
 		public Material material;
 	}
 	
+	/// <summary>No sound is made; mute is what the host reads.</summary>
 	public class AudioSource : Behaviour {
 		public bool mute;
-		public bool isPlaying;
 		
 		public void Play() {
-			isPlaying = true;
 		}
 	}
 	
