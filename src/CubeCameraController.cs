@@ -52,13 +52,14 @@ public class CubeCameraController : MonoBehaviour {
 		
 		float t = 0;
 		
-		// Progress is per frame, not per second: with a delta of 0.01 the shake lasts 100 frames
-		// and rises to 0.6 and back.
-		while (t < 1) {
+		// Progress is per frame, not per second: with a delta of 0.01 the shake lasts 120 frames,
+		// rises to 0.6 and comes back to the start.
+		while (t < 2 * pingpongLength) {
 			t += pingpongDelta;
 			transform.localPosition = _startPosition + new Vector3(0, Mathf.PingPong(t, pingpongLength), 0);
 			yield return null;
 		}
+		transform.localPosition = _startPosition;
 	}
 	
 	/// <summary>

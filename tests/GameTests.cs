@@ -188,5 +188,7 @@ public class GameTests {
 		}
 		Assert.Equal(.6f, top - start, 2);
 		Assert.True(camera.localPosition.y < top - .3f);
+		Frames(30);
+		Assert.Equal(start, camera.localPosition.y);
 	}
 }
