@@ -85,8 +85,8 @@ public class CubeController : MonoBehaviour {
 		_modelControllers = new List<CubeModelController>();
 		
 		foreach (GameObject modelObject in modelObjects) {
-			CubeModelController cubeController = modelObject.GetComponent<CubeModelController>();
-			cubeController.playerNumber = playerNumber;
+			CubeModelController cubeModel = modelObject.GetComponent<CubeModelController>();
+			cubeModel.playerNumber = playerNumber;
 		}
 	}
 	
@@ -96,37 +96,37 @@ public class CubeController : MonoBehaviour {
 		_modelControllers = new List<CubeModelController>();
 		
 		foreach (GameObject modelObject in modelObjects) {
-			CubeModelController cubeController = modelObject.GetComponent<CubeModelController>();
-			_modelControllers.Add(cubeController);
+			CubeModelController cubeModel = modelObject.GetComponent<CubeModelController>();
+			_modelControllers.Add(cubeModel);
 			
 			//box
-			cubeController.ChangeAnimationRate(CubeModelController.States.Cube, "box_move", boxMoveAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Cube, "box_morph", boxMorphAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Cube, "box_morph_reverse", -boxMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Cube, "box_move", boxMoveAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Cube, "box_morph", boxMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Cube, "box_morph_reverse", -boxMorphAnimationSpeed);
 			
 			//wheel
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wheel, "wheel_move", wheelMoveAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wheel, "wheel_morph", wheelMorphAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wheel, "wheel_morph_reverse", -wheelMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wheel, "wheel_move", wheelMoveAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wheel, "wheel_morph", wheelMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wheel, "wheel_morph_reverse", -wheelMorphAnimationSpeed);
 			
 			//ball
-			cubeController.ChangeAnimationRate(CubeModelController.States.Ball, "ball_move", ballMoveAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Ball, "ball_morph", ballMorphAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Ball, "ball_morph_reverse", -ballMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Ball, "ball_move", ballMoveAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Ball, "ball_morph", ballMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Ball, "ball_morph_reverse", -ballMorphAnimationSpeed);
 			
 			//wolf
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_move", wolfMoveAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_idle", wolfIdleAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_run", wolfRunAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_morph", wolfMorphAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_morph_reverse", -wolfMorphAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_inbetween", 0.9f);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_inbetween_reverse", -0.9f);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_move", wolfMoveAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_idle", wolfIdleAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_run", wolfRunAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_morph", wolfMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_morph_reverse", -wolfMorphAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_inbetween", 0.9f);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Wolf, "wolf_inbetween_reverse", -0.9f);
 			
 			//bird
-			cubeController.ChangeAnimationRate(CubeModelController.States.Bird, "bird_move", birdMoveAnimationSpeed);
-			cubeController.ChangeAnimationRate(CubeModelController.States.Bird, "bird_morph", birdMorphAnimationSpeed);	
-			cubeController.ChangeAnimationRate(CubeModelController.States.Bird, "bird_morph_reverse", -birdMorphAnimationSpeed);	
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Bird, "bird_move", birdMoveAnimationSpeed);
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Bird, "bird_morph", birdMorphAnimationSpeed);	
+			cubeModel.ChangeAnimationRate(CubeModelController.States.Bird, "bird_morph_reverse", -birdMorphAnimationSpeed);	
 		}
 		
 		if (cameraObject) {
